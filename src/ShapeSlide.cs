@@ -44,8 +44,7 @@ public class ShapeSlide : MonoBehaviour {
 
 	public static ColorSwatch CurrentColorScheme {get {return me.colorSchemes[selectedColorScheme];}}
 	/// <summary>
-	/// Truncated to whole seconds and goes negative after gameDuration, since nothing here ends the
-	/// game on time.
+	/// Truncated to whole seconds; Update ends the game when it reaches 0.
 	/// </summary>
 	static int TimeLeft {get {return (int)(me.gameDuration - (Time.time - gameStartTime));}}
 
@@ -241,6 +240,7 @@ public class ShapeSlide : MonoBehaviour {
 			{
 				secondBoardGrid[iv.x, iv.y] = false;
 			}
+			s.gridSpots.Clear();
 			score -= s.score;
 			s.hasBeenPlaced = false;
 		}
@@ -423,6 +423,7 @@ public class ShapeSlide : MonoBehaviour {
 					}
 				}
 			}
+			if (TimeLeft <= 0) {AudioController.me.gameOverTimeUp.Play(); GameOver(Conclusion.TimeUp);}
 
 			//Check for dropping shapes
 			if (Input.GetMouseButtonUp(0) && heldShape)

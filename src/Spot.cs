@@ -150,7 +150,7 @@ public class Spot : MonoBehaviour {
 						Vector3 pos = t.position;
 						// Tiles past an edge wrap by dimensionSize so the line loops around the
 						// board.
-						if (pos.x > (dimensionSize / -2) + .5f)
+						if (pos.x > (dimensionSize / 2) + boardX - .5f)
 						{
 							t.position = new Vector3 (pos.x - dimensionSize, pos.y, 0);
 						}
@@ -177,7 +177,7 @@ public class Spot : MonoBehaviour {
 					foreach (Transform t in slideGroup)
 					{
 						Vector3 pos = t.position;
-						if (pos.y > (dimensionSize / 2) + .5f)
+						if (pos.y > (dimensionSize / 2) - .5f)
 						{
 							t.position = new Vector3 (pos.x, pos.y - dimensionSize, 0);
 						}
