@@ -256,14 +256,19 @@ namespace UnityEngine
 					.OrderBy(g => g.transform.position.z).FirstOrDefault();
 				if (hit) foreach (MonoBehaviour m in Behaviours(hit)) m.Send("OnMouseDown");
 			}
-			foreach (MonoBehaviour m in scene.ToArray().SelectMany(Behaviours).Where(m => m.started)) m.Send("Update");
+			SendToStarted("Update");
 			GUILayout.drawn.Clear();
-			foreach (MonoBehaviour m in scene.ToArray().SelectMany(Behaviours).Where(m => m.started)) m.Send("OnGUI");
+			SendToStarted("OnGUI");
 			foreach (GameObject g in doomed) Kill(g);
 			doomed.Clear();
 			GUILayout.click = null;
 			Input.EndFrame();
 			Time.time += 1 / 60f;
+		}
+
+		static void SendToStarted(string message)
+		{
+			foreach (MonoBehaviour m in scene.ToArray().SelectMany(Behaviours).Where(m => m.started)) m.Send(message);
 		}
 
 		static MonoBehaviour[] Behaviours(GameObject g)
