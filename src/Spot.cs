@@ -208,6 +208,7 @@ public class Spot : MonoBehaviour {
 	{
 		//This is where we will end the slide and put it into the grid for real
 		touchStartPosScreen = nullVector2;
+		slideAxis = Axis.Unspecified;
 		for (int i = slideGroup.childCount - 1; i >= 0; i--)
 		{
 			Transform child = slideGroup.GetChild(i);
