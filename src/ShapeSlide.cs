@@ -160,13 +160,13 @@ public class ShapeSlide : MonoBehaviour {
 
 	public static void CollectShape(Transform t)
 	{
-		IntVector2 clickedScreenCoor = GetGridCoordinatesFromSpot (t);
-		if (clickedScreenCoor == Util.NullVector2) {Debug.LogError("NULL?"); return;}
+		IntVector2 clickedGridCoor = GetGridCoordinatesFromSpot (t);
+		if (clickedGridCoor == Util.NullVector2) {Debug.LogError("NULL?"); return;}
 
 		//find shapes available in grid
 		List<IntVector2> shapeSpots = new List<IntVector2>();
 		// Flood fill from the tapped tile over orthogonal neighbours with the same colorIdx.
-		SpreadShape_R (clickedScreenCoor.x, clickedScreenCoor.y, grid[clickedScreenCoor.x, clickedScreenCoor.y].GetComponent<Spot>().colorIdx, shapeSpots);
+		SpreadShape_R (clickedGridCoor.x, clickedGridCoor.y, grid[clickedGridCoor.x, clickedGridCoor.y].GetComponent<Spot>().colorIdx, shapeSpots);
 
 		// A lone tile is not collected; groups of two or more become a shape.
 		if (shapeSpots.Count != 1)
